@@ -49,6 +49,6 @@ public class MusicControllor : MonoBehaviour
     }
     public void ChangeFrequens(float v)
     {
-       
+        audioSource.pitch = v;
     }
 }
