@@ -138,7 +138,7 @@ public class GameTests
         Play("enter Bob", "click BButton");
         Assert.Equal("D Bo", Dialog);
         Play("click BButton");
-        Assert.Equal("D Bob here. Did you see the lamp?", Dialog);
+        Assert.Equal("D Bob here. The lamp is new.", Dialog);
         Play(Enumerable.Repeat("click BButton", 5).ToArray());
         Assert.True(Shown("TalkCanvas"));
         Play("click BButton");
