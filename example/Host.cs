@@ -107,9 +107,7 @@ public static class Host
             lines.Add($"dialog [{Find<Image>("Face").sprite?.name}] {dialog.text.Trim()}");
         if (Find<Text>("ChatSelectBut1") is { } option1)
             lines.Add($"chat choices: 1) {option1.text.Trim()} 2) {Find<Text>("ChatSelectBut2").text.Trim()}");
-        if (Find<Transform>("Content") is { } content)
-            lines.AddRange(Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
-                .Select(b => $"  {b.name}: {b.GetComponentInChildren<Text>()?.text.Trim()}"));
+        lines.AddRange(Bubbles().Select(b => "  " + b));
         if (Find<AudioSource>("Music") is { } music)
             lines.Add($"music {music.clip?.name ?? "none"} {(music.isPlaying ? "playing" : "stopped")}, volume {music.volume:0.##}, pitch {music.pitch:0.##}");
         if (GameObject.Find("Player") is { } player)
@@ -118,6 +116,14 @@ public static class Host
         if (Application.hasQuit)
             lines.Add("the game has quit");
         return string.Join(Environment.NewLine, lines);
+    }
+
+    /// <summary>The chat bubbles in the shown scroll view, in order, as "prefab: text".</summary>
+    public static IEnumerable<string> Bubbles()
+    {
+        var content = Find<Transform>("Content");
+        return Enumerable.Range(0, content?.childCount ?? 0).Select(i => content.GetChild(i))
+            .Select(b => $"{b.name}: {b.GetComponentInChildren<Text>()?.text.Trim()}");
     }
 
     static void Layout(Scene scene)

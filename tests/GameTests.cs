@@ -182,23 +182,16 @@ public class GameTests
     {
         Room();
         Play("click PhoneBut", "click Chatbut", "click FChatbut", "wait 2");
-        string[] before = { "F Hi! Are you home yet?", "M Just got in.", "Boundary ", "F Is the lamp on?" };
-        Assert.Equal(before, Bubbles());
+        string[] before = { "F: Hi! Are you home yet?", "M: Just got in.", "Boundary: ", "F: Is the lamp on?" };
+        Assert.Equal(before, Host.Bubbles());
         Assert.Equal(("Yes, it is on.", "No, it is off."), (Get<Text>("ChatSelectBut1").text.Trim(), Get<Text>("ChatSelectBut2").text.Trim()));
         var content = Get<RectTransform>("Content");
         Assert.Equal(400f, content.sizeDelta.y);
 
         Play("click " + button, "wait 2");
         Assert.False(Shown("CSTCanvas"));
-        Assert.Equal(before.Append("M " + answer).Append("F OK, good night!").Append("M Night!"), Bubbles());
+        Assert.Equal(before.Append("M: " + answer).Append("F: OK, good night!").Append("M: Night!"), Host.Bubbles());
         Assert.Equal(700f, content.sizeDelta.y);
-    }
-
-    static string[] Bubbles()
-    {
-        var content = GameObject.Find("Content").transform;
-        return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
-            .Select(b => b.name + " " + b.GetComponentInChildren<Text>()?.text.Trim()).ToArray();
     }
 
     [Fact]
