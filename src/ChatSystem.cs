@@ -29,6 +29,7 @@ public class ChatSystem : MonoBehaviour
 
     public float chatSpeed;
     public bool chatOut;
+    private float nextChatTime;
 
     public static ChatSystem instance;
 
@@ -46,10 +47,11 @@ public class ChatSystem : MonoBehaviour
 
     private void Update()
     {
-        // Starts a coroutine every frame while chatOut is true; each one waits chatSpeed before
-        // reading index, so several may run at once.
-        if (chatOut)
+        // Starts a coroutine every chatSpeed while chatOut is true; each one waits chatSpeed before
+        // reading index, so one line is added each chatSpeed.
+        if (chatOut && Time.time >= nextChatTime)
         {
+            nextChatTime = Time.time + chatSpeed;
             StartCoroutine(AddChatList());
         }
     }
@@ -92,9 +94,9 @@ public class ChatSystem : MonoBehaviour
 
     IEnumerator AddChatList()
     {
+        yield return new WaitForSeconds(chatSpeed);
         if (index < textList.Count)
         {
-            yield return new WaitForSeconds(chatSpeed);
             switch (textList[index])
             {
                 // A bubble marker uses two lines: the marker and the text after it.

@@ -29,6 +29,12 @@ public class Player_Walk : MonoBehaviour
     {
         if(!talkCanvas.activeSelf && !phonePanel.activeSelf)
          Move();
+        else
+        {
+            // Blocked: the player stops and the walk sound with it, as key release is not read here.
+            rb.velocity = new Vector2(0, rb.velocity.y);
+            MusicControllor.instance.StopBGM();
+        }
     }
 
     private void FixedUpdate()

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Shows the talk button while anything stays in this trigger and opens the talk canvas on B.
 /// </summary>
+[DefaultExecutionOrder(-1)] // reads B before DialogSystem, so the B that closes the talk does not reopen it
 public class TalkButton : MonoBehaviour
 {
     public GameObject talkCanvas;
@@ -12,9 +13,8 @@ public class TalkButton : MonoBehaviour
     {
 
     }
-    private void FixedUpdate()
+    private void Update()
     {
-        // GetKeyDown polled in FixedUpdate can miss presses on frames without a physics step.
         if (talkButton.activeSelf && Input.GetKeyDown(KeyCode.B) && !talkCanvas.activeSelf)
         {
             talkCanvas.SetActive(true);

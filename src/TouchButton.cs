@@ -32,10 +32,11 @@ public class TouchButton : MonoBehaviour, IPointerDownHandler,IPointerUpHandler
         
         if (isDown)
         {
-            // Movement uses Translate, not the Rigidbody, and is blocked by the same panels as
-            // keyboard walking.
-            if (!Player_Walk.instance.talkCanvas.activeSelf && !Player_Walk.instance.phonePanel.activeSelf)
-                player.transform.Translate(speed * Time.deltaTime, 0, 0);  //right
+            // Movement uses Translate, not the Rigidbody; it, the facing and the walk animation are
+            // blocked by the same panels as keyboard walking.
+            if (Player_Walk.instance.talkCanvas.activeSelf || Player_Walk.instance.phonePanel.activeSelf)
+                return;
+            player.transform.Translate(speed * Time.deltaTime, 0, 0);  //right
                                                                            //角色翻面
             if (speed != 0)
             {

@@ -55,6 +55,9 @@ public class GameTests
         Assert.Equal((-3f, -1f), (Velocity, Player.localScale.x));
         Play("release LeftArrow");
         Assert.Equal((0f, false), (Velocity, Sound));
+        Play("press D", "click PhoneBut", "release D");
+        Assert.Equal((0f, false), (Velocity, Sound));
+        Play("click ReturnBut");
 
         Play("click PhoneBut", "press A");
         Assert.Equal(0f, Velocity);
@@ -181,7 +184,9 @@ public class GameTests
     public void ChatPostsBubblesInOrderPausesOnTheChoiceAndResumes(string button, string answer)
     {
         Room();
-        Play("click PhoneBut", "click Chatbut", "click FChatbut", "wait 2");
+        Play("click PhoneBut", "click Chatbut", "click FChatbut", "wait 0.5");
+        Assert.Equal(new[] { "F: Hi! Are you home yet?" }, Host.Bubbles());
+        Play("wait 2.5");
         string[] before = { "F: Hi! Are you home yet?", "M: Just got in.", "Boundary: ", "F: Is the lamp on?" };
         Assert.Equal(before, Host.Bubbles());
         Assert.Equal(("Yes, it is on.", "No, it is off."), (Get<Text>("ChatSelectBut1").text.Trim(), Get<Text>("ChatSelectBut2").text.Trim()));

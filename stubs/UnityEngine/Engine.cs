@@ -165,7 +165,8 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.frameCount++;
             SceneManagement.SceneManager.Advance();
-            var behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>()
+                .OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList();
             foreach (var phase in new[] { "Awake", "Start", "FixedUpdate", "Update" })
                 foreach (var behaviour in behaviours.Where(b => b.gameObject.activeInHierarchy))
                     behaviour.Step(phase);
@@ -263,6 +264,13 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header) { }
+    }
+
+    /// <summary>Behaviours of a lower order take each phase before the others (default 0).</summary>
+    public class DefaultExecutionOrder : Attribute
+    {
+        public readonly int order;
+        public DefaultExecutionOrder(int order) => this.order = order;
     }
 
     public class Rigidbody2D : Component
