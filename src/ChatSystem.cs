@@ -57,7 +57,7 @@ public class ChatSystem : MonoBehaviour
     }
     public void AddScrollItem(GameObject go, string str)
     {
-        GameObject newItem = Instantiate(go) as GameObject;
+        GameObject newItem = Instantiate(go);
         newItem.transform.SetParent(scrolContent);
         newItem.transform.localScale = new Vector3(1, 1, 1);//使用UI界面时由于RectTrasform的存在，scale属性不代表实际缩放
         if (newItem.transform.childCount != 0)

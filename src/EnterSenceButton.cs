@@ -30,7 +30,7 @@ public class EnterSenceButton : MonoBehaviour
     {
        
         StartCoroutine(LoadGame());
-        panel.gameObject.SetActive(false);
+        panel.SetActive(false);
         loadSlider.SetActive(true);
     }
 
