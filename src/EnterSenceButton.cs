@@ -16,7 +16,7 @@ public class EnterSenceButton : MonoBehaviour
         switch (but.name)
         {
             case "start":
-                StratGame();
+                StartGame();
                 break;
             case "exit":
                 Application.Quit();
@@ -26,7 +26,7 @@ public class EnterSenceButton : MonoBehaviour
         }
     }
 
-    void StratGame()
+    void StartGame()
     {
        
         StartCoroutine(LoadGame());
